@@ -91,7 +91,7 @@ namespace WebApplication8.Controllers
 
         private string GetPathAndFilename(string filename)
         {
-            string path = this.hostingEnvironment.WebRootPath + "\\uploads\\";
+            string path = this.hostingEnvironment.WebRootPath + "/uploads/";
 
             if (!System.IO.Directory.Exists(path))
             {

@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Xunit;
+
+namespace WebApplication8.Tests
+{
+    // Every test that touches the static Startup.Progress stays in this class, so that they don't run at once.
+    public class UploaderControllerTests : IDisposable
+    {
+        private readonly string root = Directory.CreateTempSubdirectory().FullName;
+        private readonly WebApplicationFactory<Startup> factory = new WebApplicationFactory<Startup>();
+        private readonly HttpClient client;
+
+        public UploaderControllerTests()
+        {
+            client = factory.WithWebHostBuilder(builder => builder.UseContentRoot(root)).CreateClient();
+        }
+
+        public void Dispose()
+        {
+            factory.Dispose();
+            Directory.Delete(root, true);
+        }
+
+        private async Task<string> Upload(params (string name, byte[] bytes)[] files)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (var (name, bytes) in files)
+                form.Add(new ByteArrayContent(bytes), "files", name);
+            var response = await client.PostAsync("/Uploader/Index", form);
+            return await response.Content.ReadAsStringAsync();
+        }
+
+        [Fact]
+        public async Task Upload_WritesEachFileUnderWebRootUploads()
+        {
+            var text = new byte[] { 1, 2, 3 };
+            var image = new byte[40000];
+            new Random(1).NextBytes(image);
+
+            Assert.Equal("success", await Upload(("a.txt", text), ("b.png", image)));
+
+            Assert.Equal(text, File.ReadAllBytes(Path.Combine(root, "wwwroot", "uploads", "a.txt")));
+            Assert.Equal(image, File.ReadAllBytes(Path.Combine(root, "wwwroot", "uploads", "b.png")));
+        }
+    }
+}
