@@ -47,5 +47,20 @@ namespace WebApplication8.Tests
             Assert.Equal(text, File.ReadAllBytes(Path.Combine(root, "wwwroot", "uploads", "a.txt")));
             Assert.Equal(image, File.ReadAllBytes(Path.Combine(root, "wwwroot", "uploads", "b.png")));
         }
+
+        [Fact]
+        public async Task Liste_ShowsEachUploadWithItsBareNameAndTypeFromTheExtension()
+        {
+            var id = Guid.NewGuid().ToString("N");
+            await Upload(("dir\\" + id + "a.txt", new byte[1]), ("dir/" + id + "b.png", new byte[1]),
+                (id + "c.mp4", new byte[1]), (id + "d.zip", new byte[1]));
+
+            var page = await client.GetStringAsync("/Uploader/Liste");
+
+            Assert.Contains("<td>" + id + "a.txt</td><td>.txt</td><td>3</td><td>1</td>", page);
+            Assert.Contains("<td>" + id + "b.png</td><td>.png</td><td>2</td>", page);
+            Assert.Contains("<td>" + id + "c.mp4</td><td>.mp4</td><td>1</td>", page);
+            Assert.Contains("<td>" + id + "d.zip</td><td>.zip</td><td>0</td>", page);
+        }
     }
 }
