@@ -30,6 +30,8 @@ namespace WebApplication8.Controllers
         {
             Startup.Progress = 0;
             var totalbyte = files.Sum(f => f.Length);
+            long totalread = 0;
+            int srnm = 0;
             foreach (var f in files)
             {
                 var filename = ContentDispositionHeaderValue.Parse(f.ContentDisposition).FileName;
@@ -37,8 +39,6 @@ namespace WebApplication8.Controllers
                 filenamemd5 = EnsureCorrectFilename(filenamemd5);
                 byte[] buffer = new byte[16 * 1024];
                 int read;
-                long totalread = 0;
-                int srnm = 0;
                 using (FileStream output = System.IO.File.Create(GetPathAndFilename(filenamemd5)))
                 using (var cs = f.OpenReadStream())
                 {

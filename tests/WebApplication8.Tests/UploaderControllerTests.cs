@@ -62,5 +62,17 @@ namespace WebApplication8.Tests
             Assert.Contains("<td>" + id + "c.mp4</td><td>.mp4</td><td>1</td>", page);
             Assert.Contains("<td>" + id + "d.zip</td><td>.zip</td><td>0</td>", page);
         }
+
+        [Fact]
+        public async Task Progress_Reaches100AndSlidesAreNumberedInOrder()
+        {
+            var id = Guid.NewGuid().ToString("N");
+            await Upload((id + "big.png", new byte[50000]), (id + "small.txt", new byte[10]));
+
+            Assert.Equal("100", await (await client.PostAsync("/Uploader/Progress", null)).Content.ReadAsStringAsync());
+            var page = await client.GetStringAsync("/Uploader/Liste");
+            Assert.Contains("<td>1</td><td>" + id + "big.png</td>", page);
+            Assert.Contains("<td>2</td><td>" + id + "small.txt</td>", page);
+        }
     }
 }
