@@ -39,7 +39,7 @@ namespace WebApplication8.Controllers
                 filenamemd5 = EnsureCorrectFilename(filenamemd5);
                 byte[] buffer = new byte[16 * 1024];
                 int read;
-                using (FileStream output = System.IO.File.Create(GetPathAndFilename(filenamemd5)))
+                using (FileStream output = new FileStream(GetPathAndFilename(filenamemd5), FileMode.CreateNew))
                 using (var cs = f.OpenReadStream())
                 {
                     while ((read = cs.Read(buffer, 0, buffer.Length)) > 0)

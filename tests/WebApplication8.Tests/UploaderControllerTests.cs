@@ -46,6 +46,9 @@ namespace WebApplication8.Tests
 
             Assert.Equal(text, File.ReadAllBytes(Path.Combine(root, "wwwroot", "uploads", "a.txt")));
             Assert.Equal(image, File.ReadAllBytes(Path.Combine(root, "wwwroot", "uploads", "b.png")));
+
+            await Assert.ThrowsAsync<IOException>(() => Upload(("a.txt", image)));
+            Assert.Equal(text, File.ReadAllBytes(Path.Combine(root, "wwwroot", "uploads", "a.txt")));
         }
 
         [Fact]
