@@ -35,11 +35,11 @@ namespace WebApplication8.Controllers
             foreach (var f in files)
             {
                 var filename = ContentDispositionHeaderValue.Parse(f.ContentDisposition).FileName;
-                var filenamemd5 = filename.ToString().Trim('"');
-                filenamemd5 = EnsureCorrectFilename(filenamemd5);
+                var safefilename = filename.ToString().Trim('"');
+                safefilename = EnsureCorrectFilename(safefilename);
                 byte[] buffer = new byte[16 * 1024];
                 int read;
-                using (FileStream output = new FileStream(GetPathAndFilename(filenamemd5), FileMode.CreateNew))
+                using (FileStream output = new FileStream(GetPathAndFilename(safefilename), FileMode.CreateNew))
                 using (var cs = f.OpenReadStream())
                 {
                     while ((read = cs.Read(buffer, 0, buffer.Length)) > 0)
@@ -53,14 +53,14 @@ namespace WebApplication8.Controllers
                 }
 
                 var slides = new Slides();
-                slides.Path = GetExtension(filenamemd5);
-                slides.DosyaAdi = filenamemd5.ToString();
+                slides.Path = GetExtension(safefilename);
+                slides.DosyaAdi = safefilename.ToString();
                 slides.Goster = 1;
                 slides.Sira = srnm;
                 slides.Turu = GetTur(slides.Path.ToString());
                 _context.Add(slides);
                 await _context.SaveChangesAsync();
-                filenamemd5 = null;
+                safefilename = null;
                 buffer = null;
             }
 
