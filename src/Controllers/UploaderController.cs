@@ -31,7 +31,7 @@ namespace WebApplication8.Controllers
             Startup.Progress = 0;
             var totalbyte = files.Sum(f => f.Length);
             long totalread = 0;
-            int srnm = 0;
+            int sira = 0;
             foreach (var f in files)
             {
                 var filename = ContentDispositionHeaderValue.Parse(f.ContentDisposition).FileName;
@@ -49,14 +49,14 @@ namespace WebApplication8.Controllers
                         Startup.Progress = (int)((float)totalread / (float)totalbyte * 100.0);
                         await Task.Delay(10);
                     }
-                    srnm++;
+                    sira++;
                 }
 
                 var slides = new Slides();
                 slides.Path = GetExtension(safefilename);
                 slides.DosyaAdi = safefilename.ToString();
                 slides.Goster = 1;
-                slides.Sira = srnm;
+                slides.Sira = sira;
                 slides.Turu = GetTur(slides.Path.ToString());
                 _context.Add(slides);
                 await _context.SaveChangesAsync();
