@@ -46,7 +46,7 @@ namespace WebApplication8.Controllers
                     {
                         await output.WriteAsync(buffer, 0, read);
                         totalread += read;
-                        Startup.Progress = (int)((float)totalread / (float)totalbyte * 100.0);
+                        Startup.Progress = (int)((float)totalread / totalbyte * 100.0);
                         await Task.Delay(10);
                     }
                     sira++;
@@ -54,14 +54,12 @@ namespace WebApplication8.Controllers
 
                 var slides = new Slides();
                 slides.Path = GetExtension(safefilename);
-                slides.DosyaAdi = safefilename.ToString();
+                slides.DosyaAdi = safefilename;
                 slides.Goster = 1;
                 slides.Sira = sira;
-                slides.Turu = GetTur(slides.Path.ToString());
+                slides.Turu = GetTur(slides.Path);
                 _context.Add(slides);
                 await _context.SaveChangesAsync();
-                safefilename = null;
-                buffer = null;
             }
 
             return Content("success");
@@ -103,9 +101,7 @@ namespace WebApplication8.Controllers
 
         private string GetExtension(string filename)
         {
-            string uzanti = Path.GetExtension(filename);
-
-            return uzanti;
+            return Path.GetExtension(filename);
         }
 
         private int GetTur(string Ext)
